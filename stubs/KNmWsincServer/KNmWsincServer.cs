@@ -25,7 +25,7 @@ namespace KNmWsincServer
         {
             proveedores = nombresProveedores;
             ServiceHost host = new ServiceHost(typeof(KNmWsincServer));
-            host.AddServiceEndpoint(typeof(IKNmWsincWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://" + direccion + "/KNmWsincWCF");
+            host.AddServiceEndpoint(typeof(IKNmWsincWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + direccion + "/KNmWsincWCF");
             host.Open();
             return host;
         }
