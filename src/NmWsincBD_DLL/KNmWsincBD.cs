@@ -10,7 +10,7 @@ namespace KNmWsincBD
     [Guid("7D01B709-F1E2-4F52-B73E-816630AE82C4")]
     public interface IKNmWsinc
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string direccion, string servicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -37,7 +37,7 @@ namespace KNmWsincBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_direccion, g_servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -48,8 +48,8 @@ namespace KNmWsincBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_direccion;
+        private string g_servicio;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -601,12 +601,12 @@ namespace KNmWsincBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string direccion, string servicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_direccion = direccion;
+            g_servicio = servicio;
 
-            com = new ServiceWrapper<ServiceReference.IKNmWsincWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmWsincWCF>(direccion, servicio).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
