@@ -100,7 +100,7 @@ namespace KNmWsincBD
                 Params = "";
 
             object[] ParamsAux;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
                 ParamsAux = (object[])Params;
             else
             {
@@ -422,8 +422,7 @@ namespace KNmWsincBD
             try
             {
                 object[] listParameters = (object[])pDataIN;
-                int result = this.com.GenerarRMT(listParameters);
-                return result;
+                return this.com.GenerarRMT(listParameters);
             }
             catch (FaultException ex)
             {
